@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Velnotia.MoreAppsPage
+{
+    public class ItemView : MonoBehaviour
+    {
+        public Button btn;
+        public Text appName;
+        public Image icon;
+    }
+}

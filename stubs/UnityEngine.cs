@@ -1,0 +1,188 @@
+// A plain stand-in for the Unity engine, which is not rebuilt: only the members that src/ and the
+// example call, and PlayerLoop.Frame in place of Unity's player loop. Nothing is drawn.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Threading.Tasks;
+using UnityEngine.Events;
+
+namespace UnityEngine {
+
+	public class SerializeField : Attribute {}
+	public record struct Color(float r, float g, float b, float a);
+	public record struct Vector2(float x, float y);
+	public record struct Vector3(float x, float y, float z) {
+		public static Vector3 one => new Vector3(1, 1, 1);
+	}
+	public record struct Rect(float x, float y, float width, float height);
+
+	public class Object {
+		internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		// Copies the GameObject with its components; references among them point at the copy's parts.
+		public static T Instantiate<T>(T original) where T : Object {
+			GameObject source = original as GameObject ?? (original as Component).gameObject, copy = new GameObject();
+			var map = new Dictionary<Object, Object> { [source] = copy, [source.transform] = copy.transform };
+			foreach (Component c in source.components.Skip(1)) map[c] = copy.Add((Component)c.MemberwiseClone());
+			foreach (Component c in copy.components.Skip(1)) {
+				for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType) {
+					foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly)) {
+						if (f.GetValue(c) is UnityEvent) f.SetValue(c, new UnityEvent());
+						else if (f.GetValue(c) is Object o && map.ContainsKey(o)) f.SetValue(c, map[o]);
+					}
+				}
+			}
+			copy.SetActive(source.activeSelf);
+			return (T)map[original];
+		}
+
+		public static void Destroy(Object obj) { PlayerLoop.destroyed.Add((GameObject)obj); }
+	}
+
+	public class GameObject : Object {
+		internal readonly List<Component> components = new List<Component>();
+		public bool activeSelf { get; private set; } = true;
+		public Transform transform => (Transform)components[0];
+
+		public GameObject() { Add(new Transform()); }
+		public void SetActive(bool value) { activeSelf = value; }
+		public T AddComponent<T>() where T : Component, new() { return (T)Add(new T()); }
+		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
+
+		internal Component Add(Component c) {
+			c.gameObject = this;
+			components.Add(c);
+			if (c is MonoBehaviour b) PlayerLoop.behaviours.Add(b);
+			return c;
+		}
+	}
+
+	public class Component : Object {
+		public GameObject gameObject { get; internal set; }
+		public Transform transform => gameObject.transform;
+		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+	}
+
+	public class Transform : Component, IEnumerable {
+		private Transform parent;
+		private readonly List<Transform> children = new List<Transform>();
+		public Vector3 localScale = Vector3.one;
+
+		public void SetParent(Transform p) {
+			parent?.children.Remove(this);
+			parent = p;
+			p?.children.Add(this);
+		}
+
+		public IEnumerator GetEnumerator() { return children.GetEnumerator(); }
+	}
+
+	public class MonoBehaviour : Component {
+		public Coroutine StartCoroutine(IEnumerator routine) {
+			var c = new Coroutine { routine = routine };
+			c.Step();
+			PlayerLoop.coroutines.Add(c);
+			return c;
+		}
+	}
+
+	public class Coroutine {
+		internal IEnumerator routine;
+		internal bool done;
+		internal void Step() { done = !routine.MoveNext(); }
+		internal bool Ready() => routine.Current switch {
+			WWW w => w.isDone, Coroutine c => c.done, WaitForSeconds s => DateTime.Now >= s.until, _ => true
+		};
+	}
+
+	public class WaitForSeconds {
+		internal readonly DateTime until;
+		public WaitForSeconds(float seconds) { until = DateTime.Now.AddSeconds(seconds); }
+	}
+
+	public static class PlayerLoop {
+		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<GameObject> destroyed = new List<GameObject>();
+		private static readonly HashSet<MonoBehaviour> awoken = new HashSet<MonoBehaviour>(), started = new HashSet<MonoBehaviour>();
+
+		// One frame: Awake, Start before the first Update, Update, the coroutines, then Destroy.
+		public static void Frame() {
+			var active = behaviours.Where(b => b.gameObject.activeSelf).ToList();
+			foreach (var b in active) if (awoken.Add(b)) Call(b, "Awake");
+			foreach (var b in active) {
+				if (started.Add(b)) Call(b, "Start");
+				Call(b, "Update");
+			}
+			coroutines.RemoveAll(c => c.done);
+			foreach (var c in coroutines.ToList()) if (c.Ready()) c.Step();
+			foreach (var g in destroyed) g.transform.SetParent(null);
+			destroyed.Clear();
+		}
+
+		private static void Call(MonoBehaviour b, string name) { b.GetType().GetMethod(name, Object.Members)?.Invoke(b, null); }
+	}
+
+	public class WWW {
+		private static readonly HttpClient http = new HttpClient();
+		private readonly Task<byte[]> download;
+
+		public WWW(string url) {
+			download = Task.Run(() => {
+				var uri = new Uri(url);
+				return uri.IsFile ? File.ReadAllBytesAsync(uri.LocalPath) : http.GetByteArrayAsync(uri);
+			});
+		}
+
+		public bool isDone => download.IsCompleted;
+		public string error => download.IsFaulted ? download.Exception.InnerException.Message : null;
+		public byte[] bytes => download.Result;
+		public string text => System.Text.Encoding.UTF8.GetString(bytes);
+	}
+
+	public static class Debug {
+		public static void Log(object message) { Console.WriteLine(message); }
+		public static void LogError(object message) { Console.Error.WriteLine(message); }
+	}
+
+	public static class Application {
+		public static string persistentDataPath => Path.GetTempPath();
+		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+	}
+
+	public class Texture2D : Object {
+		public int width, height;
+		public byte[] bytes; // kept by LoadImage
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public bool LoadImage(byte[] data) { bytes = data; return true; }
+	}
+
+	public class Sprite : Object {
+		public Texture2D texture;
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
+	}
+}
+
+namespace UnityEngine.UI {
+	public class Image : Component { public Sprite sprite; public Color color; }
+	public class Text : Component { public string text; }
+	public class ContentSizeFitter : Component {}
+	public class Button : Component {
+		public UnityEvent onClick = new UnityEvent();
+		public Image image => GetComponent<Image>();
+	}
+}
+
+namespace UnityEngine.Events {
+	public delegate void UnityAction();
+
+	public class UnityEvent {
+		private UnityAction calls;
+		public void AddListener(UnityAction call) { calls += call; }
+		public void Invoke() { calls?.Invoke(); }
+	}
+}
