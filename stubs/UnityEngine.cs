@@ -15,9 +15,7 @@ namespace UnityEngine {
 	public class SerializeField : Attribute {}
 	public record struct Color(float r, float g, float b, float a);
 	public record struct Vector2(float x, float y);
-	public record struct Vector3(float x, float y, float z) {
-		public static Vector3 one => new Vector3(1, 1, 1);
-	}
+	public record struct Vector3(float x, float y, float z) { public static Vector3 one => new Vector3(1, 1, 1); }
 	public record struct Rect(float x, float y, float width, float height);
 
 	public class Object {
@@ -29,11 +27,9 @@ namespace UnityEngine {
 			var map = new Dictionary<Object, Object> { [source] = copy, [source.transform] = copy.transform };
 			foreach (Component c in source.components.Skip(1)) map[c] = copy.Add((Component)c.MemberwiseClone());
 			foreach (Component c in copy.components.Skip(1)) {
-				for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType) {
-					foreach (FieldInfo f in t.GetFields(Members | BindingFlags.DeclaredOnly)) {
-						if (f.GetValue(c) is UnityEvent) f.SetValue(c, new UnityEvent());
-						else if (f.GetValue(c) is Object o && map.ContainsKey(o)) f.SetValue(c, map[o]);
-					}
+				foreach (FieldInfo f in c.GetType().GetFields(Members)) {
+					if (f.GetValue(c) is UnityEvent) f.SetValue(c, new UnityEvent());
+					else if (f.GetValue(c) is Object o && map.ContainsKey(o)) f.SetValue(c, map[o]);
 				}
 			}
 			copy.SetActive(source.activeSelf);
@@ -70,7 +66,7 @@ namespace UnityEngine {
 	public class Transform : Component, IEnumerable {
 		private Transform parent;
 		private readonly List<Transform> children = new List<Transform>();
-		public Vector3 localScale = Vector3.one;
+		public Vector3 localScale;
 
 		public void SetParent(Transform p) {
 			parent?.children.Remove(this);
@@ -124,12 +120,12 @@ namespace UnityEngine {
 			destroyed.Clear();
 		}
 
-		private static void Call(MonoBehaviour b, string name) { b.GetType().GetMethod(name, Object.Members)?.Invoke(b, null); }
+		static void Call(MonoBehaviour b, string name) { b.GetType().GetMethod(name, Object.Members)?.Invoke(b, null); }
 	}
 
 	public class WWW {
-		private static readonly HttpClient http = new HttpClient();
-		private readonly Task<byte[]> download;
+		static readonly HttpClient http = new HttpClient();
+		readonly Task<byte[]> download;
 
 		public WWW(string url) {
 			download = Task.Run(() => {
@@ -139,7 +135,7 @@ namespace UnityEngine {
 		}
 
 		public bool isDone => download.IsCompleted;
-		public string error => download.IsFaulted ? download.Exception.InnerException.Message : null;
+		public string error => download.Exception?.InnerException.Message;
 		public byte[] bytes => download.Result;
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
 	}
@@ -181,7 +177,7 @@ namespace UnityEngine.Events {
 	public delegate void UnityAction();
 
 	public class UnityEvent {
-		private UnityAction calls;
+		UnityAction calls;
 		public void AddListener(UnityAction call) { calls += call; }
 		public void Invoke() { calls?.Invoke(); }
 	}
