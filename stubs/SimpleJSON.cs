@@ -1,22 +1,20 @@
 // A stand-in for SimpleJSON, which NuGet does not serve: only the members that src/ calls, parsed by
-// System.Text.Json. A key that is missing reads as null, and as false for AsBool.
+// System.Text.Json.
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace SimpleJSON {
 
 	public static class JSON {
-		public static JSONNode Parse(string json) { return new JSONNode(JsonDocument.Parse(json).RootElement); }
+		public static JSONNode Parse(string json) => new JSONNode(JsonNode.Parse(json));
 	}
 
 	public class JSONNode {
-		private readonly JsonElement? element;
-		public JSONNode(JsonElement? element) { this.element = element; }
+		readonly JsonNode node;
+		public JSONNode(JsonNode node) { this.node = node; }
 
-		public JSONNode this[string key] => new JSONNode(element?.ValueKind == JsonValueKind.Object && element.Value.TryGetProperty(key, out var value) ? value : null);
-		public bool AsBool => element?.ValueKind == JsonValueKind.True;
-
-		public static explicit operator string(JSONNode node) {
-			return node.element?.ValueKind == JsonValueKind.String ? node.element.Value.GetString() : node.element?.GetRawText();
-		}
+		public JSONNode this[string key] => new JSONNode((node as JsonObject)?[key]);
+		public bool AsBool => node?.GetValueKind() == JsonValueKind.True;
+		public static explicit operator string(JSONNode n) => n.node?.ToString();
 	}
 }
