@@ -70,8 +70,10 @@ public static class Example {
 	}
 
 	static void PrintList(MoreAppsScrollController list) {
-		foreach (string fitter in new[] { "_fitter", "_fitter2" })
-			Console.WriteLine(fitter + ": " + string.Join(", ", Entries(list, fitter).Select(v => v.appName.text)) + " (" + Entries(list, fitter).Length + ")");
+		foreach (string fitter in new[] { "_fitter", "_fitter2" }) {
+			ItemView[] entries = Entries(list, fitter);
+			Console.WriteLine(fitter + ": " + string.Join(", ", entries.Select(v => v.appName.text)) + " (" + entries.Length + ")");
+		}
 		Console.WriteLine("ItemCount: " + list.ItemCount);
 	}
 
